@@ -1,0 +1,9 @@
+namespace Df.Common.Forms
+{
+    /// <summary>
+    /// A date field.
+    /// </summary>
+    public class DfDatePicker : DfBaseElement
+    {
+    }
+}
