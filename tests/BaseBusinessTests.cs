@@ -54,6 +54,14 @@ namespace Df.Tests
         }
 
         [Fact]
+        public void Extensions_GetList_GivesTheMatchingEntitiesOfTheGivenEntitysType()
+        {
+            AddForms("a", "b", "c");
+            var found = BaseBusinessExtensions.GetList(new DForm(), e => e.Id > 1).ToList();
+            Assert.Equal(new[] { "b", "c" }, found.Cast<DForm>().Select(f => f.RefEntityName));
+        }
+
+        [Fact]
         public void Create_InsertsAndGivesTheIdBack()
         {
             AddForms("a");
@@ -64,7 +72,7 @@ namespace Df.Tests
         }
 
         [Fact]
-        public void Update_WritesADetachedEntity_AndOneWhoseTwinIsHeld_AndRefusesNull()
+        public void Update_WritesADetachedEntity_OneWhoseTwinIsHeld_AndATrackedOne_AndRefusesNull()
         {
             AddForms("a", "b");
             Assert.True(new BaseBusiness<DForm>().Update(new DForm { Id = 1, RefEntityName = "detached" }).Status);
@@ -72,6 +80,10 @@ namespace Df.Tests
             Assert.Equal(2, business.GetList().ToList().Count);
             Assert.True(business.Update(new DForm { Id = 2, RefEntityName = "twin" }).Status);
             Assert.Equal("detached twin", Sql("SELECT group_concat(RefEntityName, ' ') FROM (SELECT RefEntityName FROM DForms ORDER BY Id)"));
+            var tracked = business.GetList(f => f.Id == 1).Single();
+            tracked.RefEntityName = "tracked";
+            Assert.True(business.Update(tracked).Status);
+            Assert.Equal("tracked", Sql("SELECT RefEntityName FROM DForms WHERE Id = 1"));
             Assert.Throws<ArgumentException>(() => business.Update(null));
         }
 
@@ -94,7 +106,9 @@ namespace Df.Tests
             Assert.True(business.Delete(business.GetList(f => f.Id == 1).Single()).Status);
             Assert.True(business.Delete(2).Status);
             Assert.Equal(0L, Sql("SELECT COUNT(*) FROM DForms"));
-            Assert.False(business.Delete(3).Status);
+            var failed = business.Delete(3);
+            Assert.False(failed.Status);
+            Assert.Equal("Error deleting Df.Common.Forms.DForm.", failed.Message);
         }
 
         [Fact]

@@ -89,10 +89,9 @@ namespace Df.Business
         {
             if (predicate != null)
             {
-                // This disposes the shared context but leaves the field set, so later calls on
-                // this instance reach a disposed context. Get therefore suits a single call per
-                // instance.
-                using (DataContext)
+                // Dispose releases the context and resets the field, so a later call on this
+                // instance builds a fresh one.
+                using (this)
                 {
                     // SingleOrDefault returns null on no match and throws when two or more rows
                     // match.
@@ -228,7 +227,7 @@ namespace Df.Business
             }
             catch (Exception ex)
             {
-                oStatus = OperationStatus.CreateFromException(String.Format("Error creating {0}.", typeof(TEntity)), ex);
+                oStatus = OperationStatus.CreateFromException(String.Format("Error deleting {0}.", typeof(TEntity)), ex);
             }
 
             return oStatus;
@@ -241,14 +240,14 @@ namespace Df.Business
             try
             {
                 // Find returns null for an unknown id. Remove then throws, and the error comes
-                // back as a failed status carrying the "Error creating" message.
+                // back as a failed status carrying the "Error deleting" message.
                 var entity = DataContext.Set<TEntity>().Find(entityId);
                 DataContext.Set<TEntity>().Remove(entity);
                 oStatus.Status = (DataContext.SaveChanges() > 0);
             }
             catch (Exception ex)
             {
-                oStatus = OperationStatus.CreateFromException(String.Format("Error creating {0}.", typeof(TEntity)), ex);
+                oStatus = OperationStatus.CreateFromException(String.Format("Error deleting {0}.", typeof(TEntity)), ex);
             }
 
             return oStatus;
@@ -270,9 +269,7 @@ namespace Df.Business
 
             var entry = DataContext.Entry(entity);
 
-            // An entity already tracked by this context is not saved here. The method returns
-            // Status true without calling SaveChanges, so changes to tracked entities need a
-            // separate Save.
+            // A detached entity is attached first; a tracked one is saved as it is.
             if (entry.State == EntityState.Detached)
             {
                 var set = DataContext.Set<TEntity>();
@@ -294,16 +291,15 @@ namespace Df.Business
                     // defaults.
                     entry.State = EntityState.Modified; // This should attach entity
                 }
+            }
 
-                try
-                {
-                    oStatus.Status = (DataContext.SaveChanges() > 0);
-                }
-                catch (Exception ex)
-                {
-                    oStatus = OperationStatus.CreateFromException(String.Format("Error updating {0}.", typeof(TEntity)), ex);
-                }
-
+            try
+            {
+                oStatus.Status = (DataContext.SaveChanges() > 0);
+            }
+            catch (Exception ex)
+            {
+                oStatus = OperationStatus.CreateFromException(String.Format("Error updating {0}.", typeof(TEntity)), ex);
             }
 
             return oStatus;

@@ -14,8 +14,9 @@ namespace Df.Business
     {
         public static IQueryable<BaseEntity> GetList(BaseEntity baseEntity, Expression<Func<BaseEntity, bool>> predicate)
         {
-            // Callers always receive null here, never a query.
-            return null;
+            // The set of baseEntity's runtime type, through the data context that BaseBusiness creates.
+            var dataContext = new BaseBusiness<BaseEntity>().DataContext;
+            return ((IQueryable<BaseEntity>)dataContext.Set(baseEntity.GetType())).Where(predicate);
         }
 
     }

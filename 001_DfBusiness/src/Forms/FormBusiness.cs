@@ -15,8 +15,7 @@ namespace Df.Business.Forms
 
         public DForm Get(int id = 0)
         {
-            // Uses the base Get, which disposes the context, so this instance should not be used
-            // after this call.
+            // The base Get releases its context; a later call on this instance builds a fresh one.
             return Get(f => f.Id == id);
         }
 
@@ -31,13 +30,13 @@ namespace Df.Business.Forms
 #region Update Form
 
         /// <summary>
-        /// Find returns the tracked copy, so base.Update takes its attached path and does no
-        /// saving. Values from the argument are not copied onto it.
+        /// Find loads the stored copy, so base.Update copies the given form's values onto it and
+        /// saves them.
         /// </summary>
         public void Update(DForm DForm)
         {
             var updateForm = DataContext.Set<DForm>().Find(DForm.Id);
-            base.Update(updateForm);
+            base.Update(DForm);
         }
 
         public void Update(int DFormId, Type refEntityType, int refEntityId)
