@@ -28,7 +28,7 @@ public static class Program
     public static void Main()
     {
         var defaultFile = Path.Combine(AppContext.BaseDirectory, "example.sqlite");
-        File.Delete(Environment.GetEnvironmentVariable(SqliteConnectionFactory.FileSetting) ?? defaultFile);
+        File.Delete(defaultFile);
         SqliteConfiguration.Register(defaultFile);
         ServiceFactory.DataContextType = typeof(AppDataContext);
 
