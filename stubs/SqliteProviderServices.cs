@@ -60,7 +60,7 @@ namespace Df.Stubs
         {
             var command = new SqliteCommand(_sql);
             foreach (var parameter in _parameters)
-                command.Parameters.AddWithValue(parameter.Key, parameter.Value ?? DBNull.Value);
+                command.Parameters.AddWithValue(parameter.Key, parameter.Value);
             return command;
         }
     }

@@ -62,7 +62,7 @@ namespace Df.Stubs
 
         private static string Quote(string name)
         {
-            return "\"" + name.Replace("\"", "\"\"") + "\"";
+            return "\"" + name + "\"";
         }
 
         private string From(DbExpressionBinding input)
