@@ -35,15 +35,17 @@ namespace Df.Tests
             business.Update(1, JsonConvert.SerializeObject(new List<DfBaseElement> { section }));
             var stored = JsonConvert.DeserializeObject<List<DfBaseElement>>(new FormBusiness().Get(1).JsonElements);
             Assert.Equal("Name", ((DfSection)stored.Single()).Elements.OfType<DfTextBox>().Single().Name);
+            Assert.False(business.Update(2, "[]").Status);
         }
 
         [Fact]
-        public void Delete_RemovesTheForm()
+        public void Delete_RemovesTheForm_AndReportsAFailedDelete()
         {
             var business = new FormBusiness();
             business.Create(new DForm());
-            business.Delete(1);
+            Assert.True(business.Delete(1).Status);
             Assert.Equal(0L, Sql("SELECT COUNT(*) FROM DForms"));
+            Assert.False(business.Delete(1).Status);
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.Linq.Expressions;
 using System.Data.Entity;
 using System.Reflection;
 using Df.Common.Model;
+using Df.Framework.Common;
 
 namespace Df.Business.Forms
 {
@@ -50,20 +51,21 @@ namespace Df.Business.Forms
             base.Update(DForm);
         }
 
-        public void Update(int DFormId, string jsonElements)
+        public OperationStatus Update(int DFormId, string jsonElements)
         {
-            base.UpdateProperty(DFormId, "JsonElements", jsonElements);
+            var oStatus = base.UpdateProperty(DFormId, "JsonElements", jsonElements);
             // UpdateProperty has already saved, so this extra Save usually finds nothing to write
-            // and reports false. Its result is discarded.
+            // and reports false. Its result is discarded; UpdateProperty's status is returned.
             base.Save();
+            return oStatus;
         }
 #endregion
 
 #region Delete Form
 
-        public void Delete(int DFormId)
+        public OperationStatus Delete(int DFormId)
         {
-            base.Delete(DFormId);
+            return base.Delete(DFormId);
         }
 
 #endregion

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Df.Common.Forms;
+using Df.Framework.Common;
 
 namespace Df.Business.Forms
 {
@@ -13,8 +14,8 @@ namespace Df.Business.Forms
         IQueryable<DForm> Get(string refEntityName);
         void Update(DForm DForm);
         void Update(int DFormId, Type refEntityType, int refEntityId);
-        void Update(int DFormId, string jsonElements);
-        void Delete(int DFormId);
+        OperationStatus Update(int DFormId, string jsonElements);
+        OperationStatus Delete(int DFormId);
         void CreateEdit(DForm DForm, Type refType);
         void Create(DForm DForm);
         void SectionFillTextBoxData(DfSection section, object data);
