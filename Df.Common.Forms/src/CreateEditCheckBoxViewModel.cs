@@ -15,10 +15,10 @@ namespace Df.Common.Forms
         /// Unlike the default constructor, this one does not seed validators, so ToObject on a
         /// model built from an existing checkbox adds no validations.
         /// </summary>
-        public CreateEditCheckBoxViewModel(DfCheckBox datePicker)
+        public CreateEditCheckBoxViewModel(DfCheckBox checkBox)
         {
-            Title = datePicker.Title;
-            HelpText = datePicker.HelpText;
+            Title = checkBox.Title;
+            HelpText = checkBox.HelpText;
         }
 
         private void SeedSupportedValidation()

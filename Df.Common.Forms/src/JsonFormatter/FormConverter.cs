@@ -28,28 +28,28 @@ namespace Df.Common.Forms.JsonFormatter
             {
                 if (prop.Name.Equals("Type")) continue;
                 // Every JSON property except "Type" must match a DForm property; an unknown name
-                // leaves elementProp null and throws.
-                var elementProp = dForm.GetType().GetProperty(prop.Name);
+                // leaves formProp null and throws.
+                var formProp = dForm.GetType().GetProperty(prop.Name);
 
-                if (elementProp.PropertyType == dForm.Elements.GetType())
+                if (formProp.PropertyType == dForm.Elements.GetType())
                 {
-                    var dfc = new ElementConverter();
+                    var elementConverter = new ElementConverter();
                     var jProperties = prop.Value.ToObject<List<JObject>>();
                     // Elements are rebuilt through GetDfElement directly, the same path that
                     // sections use for their children.
-                    var list = jProperties.Select(p => dfc.GetDfElement(p)).ToList();
-                    elementProp.SetValue(dForm ,list);
+                    var list = jProperties.Select(p => elementConverter.GetDfElement(p)).ToList();
+                    formProp.SetValue(dForm ,list);
                 }
-                else if (elementProp.PropertyType == dForm.AccessRole.GetType())
+                else if (formProp.PropertyType == dForm.AccessRole.GetType())
                 {
                     var accessRole = prop.Value.ToObject<Dictionary<string, AccessMode>>();
-                    elementProp.SetValue(dForm, accessRole);
+                    formProp.SetValue(dForm, accessRole);
                 }
                 else
                 {
                     // Unlike element scalars, empty values are not skipped here, so an empty
                     // string must convert to the target type.
-                    elementProp.SetValue(dForm, Convert.ChangeType(prop.Value, elementProp.PropertyType));
+                    formProp.SetValue(dForm, Convert.ChangeType(prop.Value, formProp.PropertyType));
                 }
             }
 
@@ -58,15 +58,15 @@ namespace Df.Common.Forms.JsonFormatter
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-            var element = value as DForm;
+            var dForm = value as DForm;
             writer.WriteStartObject();
 
-            var props = element.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => !Attribute.IsDefined(p, typeof(JsonIgnoreAttribute)));
+            var props = dForm.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => !Attribute.IsDefined(p, typeof(JsonIgnoreAttribute)));
             foreach (var prop in props)
             {
                 if (Attribute.IsDefined(prop, typeof(JsonIgnoreAttribute))) continue;
                 writer.WritePropertyName(prop.Name);
-                serializer.Serialize(writer, prop.GetValue(element));
+                serializer.Serialize(writer, prop.GetValue(dForm));
             }
             writer.WriteEndObject();
         }
