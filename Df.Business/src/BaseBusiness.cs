@@ -199,7 +199,7 @@ namespace Df.Business
         /// <returns></returns>
         public virtual OperationStatus Create(TEntity entity)
         {
-            OperationStatus oStatus = new OperationStatus() { Status = true }; ;
+            OperationStatus oStatus = new OperationStatus() { Status = true };
 
             try
             {

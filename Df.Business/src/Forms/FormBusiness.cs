@@ -36,7 +36,7 @@ namespace Df.Business.Forms
         /// </summary>
         public void Update(DForm DForm)
         {
-            var updateForm = DataContext.Set<DForm>().Find(DForm.Id);
+            DataContext.Set<DForm>().Find(DForm.Id);
             base.Update(DForm);
         }
 
@@ -114,8 +114,6 @@ namespace Df.Business.Forms
         public void SectionFillTextBoxData(DfSection section, object data)
         {
 
-            // sectionProperties is not read below.
-            PropertyInfo[] sectionProperties = section.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
             PropertyInfo[] dataProperties = data.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
 
 
