@@ -1,5 +1,5 @@
 // Stands in for the database provider: EF6 provider services and manifest for SQLite, with the ADO.NET
-// work handed to Microsoft.Data.Sqlite. Only the store types and commands this project's jobs use.
+// work handed to Microsoft.Data.Sqlite. Only the store types and commands this project's code uses.
 using System;
 using System.Collections.Generic;
 using System.Data.Common;

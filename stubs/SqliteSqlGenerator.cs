@@ -1,4 +1,4 @@
-// Stands in for the database provider: turns the EF6 command trees that this project's jobs produce
+// Stands in for the database provider: turns the EF6 command trees that this project's code produces
 // into SQLite SQL. Constants become parameters; anything else is refused.
 using System;
 using System.Collections.Generic;
